@@ -105,6 +105,12 @@ public class MyTouchController : MonoBehaviour
 	
 	
 	
+	void OnTriggerEnter2D(Collider2D other)
+	{
+		if(other.tag == "Enemy")
+			FinishGame();
+	}
+
 	public void FinishGame()
 	{
 		GameManager.Instance.gameState = GameState.GameOverScreen;
