@@ -667,6 +667,7 @@ public class GameManager : MonoBehaviour
        {
             score += (bonusMultiplier - 1) * bonusCount;
             scoreLabel.text = "score: " + score;
+            isBonusActive = false;
         }
     }
 
