@@ -744,9 +744,6 @@ public class GameManager : MonoBehaviour
             checkpointList.items[2] = "Checkpoint 3";
         }
 
-        checkpointList.items[1] = "Checkpoint 2";
-        checkpointList.items[2] = "Checkpoint 3";
-
         if (PlayerPrefs.GetInt("WasCheckpointsUnlocked") == 1)
         {
             checkpointList.items[1] = "Checkpoint 2";
