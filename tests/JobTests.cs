@@ -317,6 +317,7 @@ public class JobTests
 		Assert.DoesNotContain("Achievement unlocked!", play.Log);
 		wrapper.PostAchievement("first_light");
 		Assert.Contains("[banner] Achievement unlocked! first light", play.Log);
+		wrapper.PostAchievement("first_light", 20);
 		Assert.Equal(100, GameCenterManager.getAchievementProgress("first_light"));
 	}
 
