@@ -14,6 +14,7 @@ public class Game
 	Dictionary<string, Action> buttons;
 	GameObject[] sceneObjects;
 	Dictionary<GameObject, string> views = new Dictionary<GameObject, string>();
+	int effects;
 
 	public Game(int width = 480, int height = 800)
 	{
@@ -48,6 +49,10 @@ public class Game
 				lines.Add("[UI] " + o.name + ": " + view);
 			views[o] = view;
 		}
+		int effects = UnityEngine.Object.FindObjectsOfType<GameObject>().Count(o => o.name == scene.spark.name + "(Clone)");
+		if (effects != this.effects)
+			lines.Add("[effects] death effects on the scene: " + effects);
+		this.effects = effects;
 		return string.Join(Environment.NewLine, lines);
 	}
 
@@ -63,6 +68,9 @@ public class Game
 			view += " \"" + label.text + "\"";
 		if (list)
 			view += " " + list.value + " [" + string.Join(", ", list.items) + "]";
+		Camera camera = o.GetComponent<Camera>();
+		if (camera)
+			view += string.Format(CultureInfo.InvariantCulture, " background {0:0.00},{1:0.00},{2:0.00}", camera.backgroundColor.r, camera.backgroundColor.g, camera.backgroundColor.b);
 		if (o.GetComponent<TweenPosition>() || o.GetComponent<TweenTransform>())
 			view += string.Format(CultureInfo.InvariantCulture, " at {0:0.#},{1:0.#}", o.transform.position.x, o.transform.position.y);
 		return view;
@@ -73,18 +81,37 @@ public class Game
 	{
 		string[] words = line.Trim().Split(' ', 2);
 		string arg = words.Length > 1 ? words[1].Trim() : "";
-		switch (words[0])
+		bool known;
+		try
+		{
+			known = Apply(words[0], arg);
+		}
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+		{
+			known = false;
+		}
+		if (!known)
+			return Usage + "; buttons: " + string.Join(", ", buttons.Keys);
+		if (words[0] != "quit")
+			Engine.Frame();
+		return Status();
+	}
+
+	bool Apply(string command, string arg)
+	{
+		switch (command)
 		{
 			case "press":
-				Input.mouseHeld = true;
 				Input.mousePosition = Point(arg);
+				Input.mouseHeld = true;
 				break;
 			case "release":
 				Input.mouseHeld = false;
 				break;
 			case "touch":
+				var touch = new Touch { position = Point(arg) };
 				Input.touches.Clear();
-				Input.touches.Add(new Touch { position = Point(arg) });
+				Input.touches.Add(touch);
 				break;
 			case "lift":
 				Input.touches.Clear();
@@ -104,12 +131,11 @@ public class Game
 				break;
 			case "quit":
 				Application.Quit();
-				return Status();
+				break;
 			default:
-				return Usage + "; buttons: " + string.Join(", ", buttons.Keys);
+				return false;
 		}
-		Engine.Frame();
-		return Status();
+		return true;
 	}
 
 	static Vector3 Point(string arg)
