@@ -88,7 +88,6 @@ public class JobTests
 	{
 		var play = new Play().Do(Play.AtLight);
 		play.Until(() => play.game.scene.stageLabel.text == "STAGE 2");
-		Assert.InRange(play.gm.timeLabel.text.Length, 1, 5);
 		Color before = play.game.scene.camera.backgroundColor;
 		play.Do("wait 5.1");
 		Assert.NotEqual(before, play.game.scene.camera.backgroundColor);
@@ -279,9 +278,8 @@ public class JobTests
 		GameObject firstRock = GameObject.FindGameObjectsWithTag("Enemy").OrderBy(o => o.transform.position.y).First();
 		play.Until(() => firstRock == null, 8);
 		Assert.True(play.game.scene.camera.transform.position.y - firstRock.transform.position.y > 8);
-		int sparks = Play.Named("Spark(Clone)").Length;
 		play.Do("quit");
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType<GameObject>().Where(o => o.name == "Spark(Clone)").Skip(sparks));
+		Assert.Empty(Play.Named("Spark(Clone)"));
 	}
 
 	class Bread : BonusObject

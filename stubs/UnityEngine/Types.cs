@@ -240,12 +240,13 @@ namespace UnityEngine
 			Debug.Log("open URL: " + url);
 		}
 
-		/// <summary>Sends OnApplicationQuit, then destroys every object.</summary>
+		/// <summary>Sends OnApplicationQuit, then destroys every object; prefabs (inactive) go last.</summary>
 		public static void Quit()
 		{
-			foreach (GameObject go in Engine.objects.Where(o => o.activeInHierarchy).ToArray())
+			GameObject[] active = Engine.objects.Where(o => o.activeInHierarchy).ToArray();
+			foreach (GameObject go in active)
 				Engine.Send(go, "OnApplicationQuit");
-			foreach (GameObject go in Engine.objects.ToArray())
+			foreach (GameObject go in active.Concat(Engine.objects.ToArray()))
 				Engine.Kill(go);
 			quitting = true;
 		}
