@@ -7,7 +7,6 @@ using UnityEngine;
 
 public class CEvent
 {
-	public string name;
 	public object data;
 }
 
@@ -45,7 +44,7 @@ public class EventDispatcher : MonoBehaviour
 	{
 		if (!listeners.TryGetValue(eventName, out List<Delegate> list))
 			return;
-		var e = new CEvent { name = eventName, data = data };
+		var e = new CEvent { data = data };
 		foreach (Delegate d in list.ToArray())
 		{
 			if (d is Action a)
