@@ -87,9 +87,10 @@ public class JobTests
 	public void Stages_ChangeEveryEighteenSeconds()
 	{
 		var play = new Play().Do(Play.AtLight);
-		play.Until(() => play.game.scene.stageLabel.text == "STAGE 2");
+		play.Until(() => play.game.scene.stageLabel.text == "STAGE 2").Do("wait 0.3");
 		Color before = play.game.scene.camera.backgroundColor;
-		play.Do("wait 5.1");
+		play.Do("wait 0.1");
+		// a food's blend ends within 0.3 s; the stage's 5 s blend is still under way
 		Assert.NotEqual(before, play.game.scene.camera.backgroundColor);
 	}
 

@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>A fresh scene from the start, with empty preferences, driven by the start's commands.</summary>
+/// <summary>A fresh scene from the start, with empty preferences and the same random draws, driven by the start's commands.</summary>
 public class Play
 {
 	public const string AtLight = "press 240 213", RightOfLight = "press 359 213";
@@ -18,6 +18,7 @@ public class Play
 	{
 		Console.SetOut(output);
 		PlayerPrefs.DeleteAll();
+		UnityEngine.Random.InitState(1);
 		beforeLaunch?.Invoke();
 		game = new Game();
 	}

@@ -268,6 +268,11 @@ namespace UnityEngine
 		{
 			return max <= min ? min : random.Next(min, max);
 		}
+
+		public static void InitState(int seed)
+		{
+			random = new System.Random(seed);
+		}
 	}
 
 	public class WaitForSeconds
