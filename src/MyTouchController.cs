@@ -116,6 +116,9 @@ public class MyTouchController : MonoBehaviour
 		GameManager.Instance.gameState = GameState.GameOverScreen;
 
 		collider2D.enabled = false;
+		// Game over comes at once: the fade waits up to a tick, and Escape to the menu would stop it first.
+		StopCoroutine("LightFadeCoroutine");
+		GameManager.Instance.GameOver();
 	}
 	
 	public void IncreaseEnergy(float value)

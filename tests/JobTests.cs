@@ -147,6 +147,11 @@ public class JobTests
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
 		Assert.Empty(GameObject.FindGameObjectsWithTag("Bonus"));
 		Assert.True(gm.gameStartArea.collider2D.enabled);
+
+		var quick = new Play().Do(Play.AtLight, Play.RightOfLight);
+		quick.Until(() => quick.gm.gameState == GameState.GameOverScreen).Do("key escape");
+		// Escape right after the hit still finds the results saved
+		Assert.True(PlayerPrefs.GetFloat("bestTime") > 0);
 	}
 
 	[Fact]
