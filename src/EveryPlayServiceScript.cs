@@ -28,7 +28,7 @@ public class EveryPlayServiceScript : MonoBehaviour {
 		tp = GetComponent<TweenTransform>();
 	}
 
-	void Destroy () {
+	void OnDestroy () {
 		Everyplay.RecordingStarted -= RecordingStarted;
 		Everyplay.RecordingStopped -= RecordingStopped;
 		Everyplay.ReadyForRecording -= ReadyForRecording;
