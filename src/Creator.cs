@@ -93,7 +93,6 @@ public class Creator : MonoBehaviour {
 
 	public void IncreaseObstaclesDifficulty()
 	{
-		wasSpawned = false;
 		if(curObstacles.Count > 5 && curObstacleIndex != 0 && curObstacleIndex != 1)
 		{
 			return;
@@ -113,6 +112,7 @@ public class Creator : MonoBehaviour {
 		if(wasSpawned)
 		{
 			curObstacles.Clear();
+			wasSpawned = false;
 		}
 		curObstacles.AddRange(levelObstacles[curObstacleIndex].goArray);
 	}
