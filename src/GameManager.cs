@@ -133,9 +133,9 @@ public class GameManager : MonoBehaviour
 
         while (true)
         {
-            curTime += Time.deltaTime + 0.05f;
+            curTime += Time.deltaTime;
             timeLabel.text = string.Format("{0:0.0}", curTime);
-            yield return new WaitForSeconds(.05f);
+            yield return null;
         }
     }
 
