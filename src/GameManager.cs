@@ -24,11 +24,11 @@ public class GameManager : MonoBehaviour
     #endregion
 
     #region EVENTS
-    public delegate void OnDificultyIncreaseEentHandler();
-    public event OnDificultyIncreaseEentHandler OnDificultyChangeEvent;
+    public delegate void OnDifficultyIncreaseEventHandler();
+    public event OnDifficultyIncreaseEventHandler OnDifficultyChangeEvent;
 
-    public delegate void OnLevelResetEentHandler();
-    public event OnDificultyIncreaseEentHandler OnLevelResetEvent;
+    public delegate void OnLevelResetEventHandler();
+    public event OnLevelResetEventHandler OnLevelResetEvent;
     #endregion
 
     #region INSPECTORS
@@ -94,7 +94,7 @@ public class GameManager : MonoBehaviour
     #endregion
 
     #region VARIABLES
-    int showInterestialPerLoss = 5;
+    int showInterstitialPerLoss = 5;
     int curGameNumber = 1;
 
     float levelTime = 18f;
@@ -125,7 +125,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    #region GAME COROUTENES
+    #region GAME COROUTINES
 
     IEnumerator TimeCounterCoroutine()
     {
@@ -172,8 +172,8 @@ public class GameManager : MonoBehaviour
 
         checkpointLabel = checkpointUnlockedMessageTween.GetComponent<UILabel>();
 
-        OnDificultyChangeEvent += IncreaseLevel;
-        OnDificultyChangeEvent += ChangeColorScheme;
+        OnDifficultyChangeEvent += IncreaseLevel;
+        OnDifficultyChangeEvent += ChangeColorScheme;
 
         OnLevelResetEvent += ResetLevel;
         OnLevelResetEvent += creator.ResetObstacles;
@@ -261,11 +261,11 @@ public class GameManager : MonoBehaviour
 
     private Color[] CreateColorScheme(string bg, string shadow, string light)
     {
-        var stack = new Color[3];
-        stack[0] = HexToColor(bg, 255);
-        stack[1] = HexToColor(shadow, 0);
-        stack[2] = HexToColor(light, 255);
-        return stack;
+        var scheme = new Color[3];
+        scheme[0] = HexToColor(bg, 255);
+        scheme[1] = HexToColor(shadow, 0);
+        scheme[2] = HexToColor(light, 255);
+        return scheme;
     }
 
     private Color HexToColor(string hex, byte alpha)
@@ -342,7 +342,7 @@ public class GameManager : MonoBehaviour
 
             yield return new WaitForSeconds(levelChangeTime);
 
-            OnDificultyChangeEvent();
+            OnDifficultyChangeEvent();
 
             creator.ResumeBuilder();
         }
@@ -529,7 +529,7 @@ public class GameManager : MonoBehaviour
 
         if (PlayerPrefs.GetInt("WasAdsRemoved") != 1)
         {
-            if (curGameNumber % showInterestialPerLoss == 0)
+            if (curGameNumber % showInterstitialPerLoss == 0)
             {
                 if (!adInterBanner.gameObject.activeSelf)
                 {
@@ -826,17 +826,17 @@ public class GameManager : MonoBehaviour
 
         if (result.isSuccess)
         {
-            AndroidInAppPurchaseManager.instance.addEventListener("on_retrieve_produc_finished", OnRetriveProductsFinised);
+            AndroidInAppPurchaseManager.instance.addEventListener("on_retrieve_produc_finished", OnRetrieveProductsFinished);
             AndroidInAppPurchaseManager.instance.retrieveProducDetails();
         }
         Debug.Log("Connection Responce: " + result.response.ToString() + " " + result.message);
     }
 
-    void OnRetriveProductsFinised(CEvent e)
+    void OnRetrieveProductsFinished(CEvent e)
     {
         BillingResult result = e.data as BillingResult;
 
-        AndroidInAppPurchaseManager.instance.removeEventListener("on_retrieve_produc_finished", OnRetriveProductsFinised);
+        AndroidInAppPurchaseManager.instance.removeEventListener("on_retrieve_produc_finished", OnRetrieveProductsFinished);
         if (result.isSuccess)
         {
             RestorePurchases();
@@ -845,16 +845,16 @@ public class GameManager : MonoBehaviour
 
     private void OnWP8PurchaseFinished(CEvent e)
     {
-        WP8PurchseResponce responce = e.data as WP8PurchseResponce;
+        WP8PurchseResponce response = e.data as WP8PurchseResponce;
 
-        if (responce.IsSuccses)
+        if (response.IsSuccses)
         {
-            if (responce.productId == "unlock_checkpoints")
+            if (response.productId == "unlock_checkpoints")
             {
                 PlayerPrefs.SetInt("WasCheckpointsUnlocked", 1);
             }
 
-            if (responce.productId == "remove_ads")
+            if (response.productId == "remove_ads")
             {
                 PlayerPrefs.SetInt("WasAdsRemoved", 1);
             }
