@@ -19,13 +19,13 @@ public class EveryPlayServiceScript : MonoBehaviour {
 	public Transform shortUIPos;
 	public Transform fullUIPos;
 	
-	private TweenTransform tp;
+	private TweenTransform tweenTransform;
 
 	void Awake () {
 		Everyplay.RecordingStarted += RecordingStarted;
 		Everyplay.RecordingStopped += RecordingStopped;
 		Everyplay.ReadyForRecording += ReadyForRecording;
-		tp = GetComponent<TweenTransform>();
+		tweenTransform = GetComponent<TweenTransform>();
 	}
 
 	void OnDestroy () {
@@ -129,33 +129,33 @@ public class EveryPlayServiceScript : MonoBehaviour {
 	{
 		isToggled = false;
 		// Reversing the tween returns the panel to its start position.
-		tp.PlayReverse();
+		tweenTransform.PlayReverse();
 	}
 
 	void ShowStarterUI()
 	{
 		// The target is set before PlayForward, so the tween moves toward this layout.
-		tp.to = shortUIPos;
+		tweenTransform.to = shortUIPos;
 		EnabledRecordingUI.SetActive(false);
 		DisabledRecordingUI.SetActive(true);
-		tp.PlayForward();
+		tweenTransform.PlayForward();
 		Debug.Log("SHOWING STARTER UI");
 	}
 
 	void ShowFullUI()
 	{
-		tp.to = fullUIPos;
+		tweenTransform.to = fullUIPos;
 		EnabledRecordingUI.SetActive(false);
 		DisabledRecordingUI.SetActive(true);
-		tp.PlayForward();
+		tweenTransform.PlayForward();
 	}
 
 	void ShowRecordingUI()
 	{
-		tp.to = shortUIPos;
+		tweenTransform.to = shortUIPos;
 		EnabledRecordingUI.SetActive(true);
 		DisabledRecordingUI.SetActive(false);
-		tp.PlayForward();
+		tweenTransform.PlayForward();
 	}
 	
 }
