@@ -7,8 +7,6 @@ public class FaceBookShare : MonoBehaviour {
     public Texture2D texImage;
 
 
-    string deviceName;
-
     void Start()
     {
     }
@@ -21,8 +19,6 @@ public class FaceBookShare : MonoBehaviour {
 
     IEnumerator PostFB()
     {
-        deviceName = "mobile device";
-
         // Screen pixels are read only after the frame finishes rendering.
         yield return new WaitForEndOfFrame ();
 

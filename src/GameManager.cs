@@ -229,9 +229,7 @@ public class GameManager : MonoBehaviour
         colorSchemes.Add(CreateColorScheme("7B4A12", "738F9B", "BA6222"));
         colorSchemes.Add(CreateColorScheme("BDD8DA", "AD235E", "ECECEC"));
 
-        int isCapEnabledRaw = PlayerPrefs.GetInt("isCapEnabled");
-
-        if (isCapEnabledRaw == 0)
+        if (PlayerPrefs.GetInt("isCapEnabled") == 0)
         {
             isCapEnabled = false;
             capLabel.text = "capturing: off";
@@ -364,9 +362,7 @@ public class GameManager : MonoBehaviour
         var shadowColorOld = playerController.lightRays.LightColor;
         var lightColorOld = playerController.lightParticle.startColor;
 
-        Color snowParticleColor = new Color(shadowColor.r, shadowColor.g, shadowColor.b, 1f);
-        Color snowParticleColorOld = snowParticle.startColor; 
-        snowParticle.startColor = snowParticleColor;
+        snowParticle.startColor = new Color(shadowColor.r, shadowColor.g, shadowColor.b, 1f);
 
         float curTime = 0;
 
@@ -414,8 +410,7 @@ public class GameManager : MonoBehaviour
 
     private string ColorToHex(Color32 color)
     {
-        string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        return hex;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
     void ResetColors()
@@ -427,8 +422,7 @@ public class GameManager : MonoBehaviour
         playerController.starTraitParticle.startColor = baseColors[2];
         playerController.pulseTrailParticle.startColor = baseColors[2];
 
-        Color snowParticleColor = new Color(baseColors[1].r, baseColors[1].g, baseColors[1].b, 1f);
-        snowParticle.startColor = snowParticleColor;
+        snowParticle.startColor = new Color(baseColors[1].r, baseColors[1].g, baseColors[1].b, 1f);
     }
 
     private void IncreaseLevel()
