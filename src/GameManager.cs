@@ -364,18 +364,18 @@ public class GameManager : MonoBehaviour
 
         snowParticle.startColor = new Color(shadowColor.r, shadowColor.g, shadowColor.b, 1f);
 
-        float curTime = 0;
+        float blendTime = 0;
 
-        while (curTime < maxTime)
+        while (blendTime < maxTime)
         {
             yield return new WaitForSeconds(0.02f);
-            curTime += Time.deltaTime + 0.02f;
-            myCamera.backgroundColor = Color.Lerp(bgColorOld, bgColor, curTime / maxTime);
-            playerController.lightRays.LightColor = Color.Lerp(shadowColorOld, shadowColor, curTime / maxTime);
-            playerController.lightParticle.startColor = Color.Lerp(lightColorOld, lightColor, curTime / maxTime);
-            playerController.raystParticle.startColor = Color.Lerp(lightColorOld, lightColor, curTime / maxTime);
-            playerController.starTraitParticle.startColor = Color.Lerp(lightColorOld, lightColor, curTime / maxTime);
-            playerController.pulseTrailParticle.startColor = Color.Lerp(lightColorOld, lightColor, curTime / maxTime);
+            blendTime += Time.deltaTime + 0.02f;
+            myCamera.backgroundColor = Color.Lerp(bgColorOld, bgColor, blendTime / maxTime);
+            playerController.lightRays.LightColor = Color.Lerp(shadowColorOld, shadowColor, blendTime / maxTime);
+            playerController.lightParticle.startColor = Color.Lerp(lightColorOld, lightColor, blendTime / maxTime);
+            playerController.raystParticle.startColor = Color.Lerp(lightColorOld, lightColor, blendTime / maxTime);
+            playerController.starTraitParticle.startColor = Color.Lerp(lightColorOld, lightColor, blendTime / maxTime);
+            playerController.pulseTrailParticle.startColor = Color.Lerp(lightColorOld, lightColor, blendTime / maxTime);
         }
 
         myCamera.backgroundColor = bgColor;
