@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of JOBS.md, played through the start's scene.</summary>
+/// <summary>One test a job of the game, played through the start's scene.</summary>
 public class JobTests
 {
 	[Fact]
